@@ -15,7 +15,7 @@ namespace UpdateGame
 
         public static string lastUpdate = "https://updates.example/UpdateMDG2/1111521964/LastUpdate";
         
-        static string[] linkForDownload = new string[]{ @"https://updates.example/UpdateMDG2/1111521964/RU.zip",
+        public static string[] linkForDownload = new string[]{ @"https://updates.example/UpdateMDG2/1111521964/RU.zip",
                                                                      @"https://updates.example/UpdateMDG2/1111521964/DATA.zip" };
         /// <summary>
         /// Empties or creates pathTo and then extracts zipName into it, so files that are not in
@@ -58,7 +58,10 @@ namespace UpdateGame
                     if (!destination.StartsWith(baseDir, StringComparison.OrdinalIgnoreCase))
                         throw new IOException("Archive entry is outside the target directory: " + entry.FullName);
 
-                    entry.ExtractToFile(destination);
+                    Directory.CreateDirectory(Path.GetDirectoryName(destination));
+
+                    // A folder entry has an empty Name and only makes its folder.
+                    if (entry.Name != "") entry.ExtractToFile(destination);
 
                 }
             }
