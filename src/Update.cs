@@ -70,8 +70,9 @@ namespace UpdateGame
 
         public static void CheckUpdate(string last, string path)
         {
-            WebClient temp = new WebClient();
-            string text = temp.DownloadString(lastUpdate);
+            string text;
+            using (WebClient temp = new WebClient())
+                text = temp.DownloadString(lastUpdate);
             // Only the first line of the server file is used as the update date.
             string[] v = text.Split('\n');
             dateLastUpdateServer = v[0];
@@ -106,19 +107,20 @@ namespace UpdateGame
 
                 pathDATA = pathDATA + @"\Mad Games Tycoon 2_Data\Extern\Text";
 
-                WebClient webClient = new WebClient();
+                using (WebClient webClient = new WebClient())
+                {
+                    webClient.DownloadFile(linkForDownload[0], "RU.zip");
 
-                webClient.DownloadFile(linkForDownload[0], "RU.zip");
+                    UnpackZip("RU.zip", pathDATA + @"\RU");
 
-                UnpackZip("RU.zip", pathDATA + @"\RU");
+                    File.Delete("RU.zip");
 
-                File.Delete("RU.zip");
+                    webClient.DownloadFile(linkForDownload[1], "DATA.zip");
 
-                webClient.DownloadFile(linkForDownload[1], "DATA.zip");
+                    UnpackZip("DATA.zip", pathDATA + @"\DATA");
 
-                UnpackZip("DATA.zip", pathDATA + @"\DATA");
-
-                File.Delete("DATA.zip");
+                    File.Delete("DATA.zip");
+                }
 
                 // The dates are written only after both archives are extracted, so a failure
                 // earlier leaves the old date and the next run tries again.
