@@ -26,7 +26,7 @@ namespace UpdateGame
             DirectoryInfo di = new DirectoryInfo(pathTo);
 
 
-            if (di.Exists == true)
+            if (di.Exists)
             {
 
                 // The recursive delete removes every existing file, so ExtractToFile never meets a
