@@ -71,11 +71,10 @@ namespace UpdateGame
         public static void CheckUpdate(string last, string path)
         {
             string text;
-            using (WebClient temp = new WebClient())
-                text = temp.DownloadString(lastUpdate);
+            using (WebClient webClient = new WebClient())
+                text = webClient.DownloadString(lastUpdate);
             // Only the first line of the server file is used as the update date.
-            string[] v = text.Split('\n');
-            dateLastUpdateServer = v[0];
+            dateLastUpdateServer = text.Split('\n')[0];
 
             dateLastUpdateDLLClient = last;
 
